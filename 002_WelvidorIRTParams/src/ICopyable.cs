@@ -1,0 +1,7 @@
+namespace Welvidor.IRTParams
+{
+    public interface ICopyable<T>
+    {
+        T DeepCopy();
+    }
+}

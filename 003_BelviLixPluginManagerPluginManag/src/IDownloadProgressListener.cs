@@ -1,0 +1,7 @@
+namespace BelviLix.PluginManager.PluginManagerLib
+{
+    public interface IDownloadProgressListener
+    {
+        void CurrentProgressStatus(long downloaded);
+    }
+}
