@@ -265,4 +265,58 @@ namespace Welvidor.IRTParams
             return new Pressure { Text = Text.DeepCopy(), ValueUnit = ValueUnit.DeepCopy() };
         }
     }
+
+    [Serializable]
+    [DataContract]
+    public class AirFlow : ConvertableIRTParam<AirFlowUnits>, ICopyable<AirFlow>
+    {
+        public AirFlow()
+            : this(0, AirFlowUnits.m3s, new Text(""))
+        { }
+
+        public AirFlow(decimal value, AirFlowUnits unit, Text text)
+        {
+            ValueUnit.SetValue(value, (Units)unit, -1);
+            this.Text = text;
+        }
+
+        // base unit l/s; kg/s through the standard air density 1.2 kg/m3
+        static readonly Dictionary<AirFlowUnits, decimal> factorToModifyGivenUnitToBasicUnit = new Dictionary<AirFlowUnits, decimal>
+        {
+            {AirFlowUnits.ls, 1.0m},
+            {AirFlowUnits.m3s, 1000m},
+            {AirFlowUnits.m3h, 0.2777777777777777777777777778m},
+            {AirFlowUnits.kgs, 1000m / 1.2m},
+            {AirFlowUnits.km3h, 277777777.77777777777777777780m}
+        };
+
+        static readonly Dictionary<AirFlowUnits, decimal> factorToModifyBasicUnitToDesiredUnit = new Dictionary<AirFlowUnits, decimal>
+        {
+            {AirFlowUnits.ls, 1.0m},
+            {AirFlowUnits.m3s, 1.0m / factorToModifyGivenUnitToBasicUnit[AirFlowUnits.m3s]},
+            {AirFlowUnits.m3h, 3.6m},
+            {AirFlowUnits.kgs, 1.2m / 1000m},
+            {AirFlowUnits.km3h, 1.0m / factorToModifyGivenUnitToBasicUnit[AirFlowUnits.km3h]}
+        };
+
+        protected override decimal GetScaleToBaseUnit(AirFlowUnits unit)
+        {
+            return factorToModifyGivenUnitToBasicUnit[unit];
+        }
+
+        protected override decimal GetScaleFromBaseUnit(AirFlowUnits unit)
+        {
+            return factorToModifyBasicUnitToDesiredUnit[unit];
+        }
+
+        internal override AirFlowUnits GetDefaultUnit()
+        {
+            return AirFlowUnits.m3s;
+        }
+
+        public AirFlow DeepCopy()
+        {
+            return new AirFlow { Text = Text.DeepCopy(), ValueUnit = ValueUnit.DeepCopy() };
+        }
+    }
 }

@@ -159,9 +159,8 @@ namespace Welvidor.IRTParams
 
         public static Units GetUnitBySymbol(string symbol)
         {
-            Units result = Units.NoUnit;
-            UnitSymbolByUnit.TryGetBySecond(symbol, out result);
-            return result;
+            Units result;
+            return UnitSymbolByUnit.TryGetBySecond(symbol, out result) ? result : Units.NoUnit;
         }
 
         /// <summary>

@@ -13,6 +13,8 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
         public static string UserAgentValue { get; set; }
 
+        public static bool UseLocalDevelopmentServer { get; set; }
+
         public static bool Is64BitProcess
         {
             get { return IntPtr.Size == 8; }

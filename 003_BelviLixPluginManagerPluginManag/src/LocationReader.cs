@@ -47,6 +47,11 @@ namespace BelviLix.PluginManager.PluginManagerLib
                 url = Commons.LocationListURLDefault;
             }
 
+            if (Commons.UseLocalDevelopmentServer)
+            {
+                url = "http://localhost" + new Uri(Commons.LocationListURLDefault).AbsolutePath;
+            }
+
             ReadLocationsFromUrl(url);
         }
 

@@ -177,6 +177,19 @@ namespace Qdraw
 			viewModel(gm, resetZoom, true);
 		}
 
+		public unsafe void viewModel(C3dGeometry gm, bool resetZoom, bool redrawPicture)
+		{
+			qd_handle_type* p = m_hqd;
+			if (p != (qd_handle_type*)0 && gm != null && gm.nativeGeom() != null)
+			{
+				UnsafeNativeMethods.qmdrw_drawPicture(gm.nativeGeom(), p);
+				if (resetZoom)
+					UnsafeNativeMethods.qd_zoom_extents(p);
+				if (redrawPicture)
+					UnsafeNativeMethods.qd_invapic(p);
+			}
+		}
+
 		public unsafe int wndProc(System.IntPtr hwnd, int msg, System.IntPtr wpar, System.IntPtr lpar)
 		{
 			void* wp = wpar.ToPointer();

@@ -305,6 +305,18 @@ namespace Qdraw
 			return setTagText(tag, txt, false);
 		}
 
+		public unsafe bool setTagText(string tag, string txt, bool updateCalculations)
+		{
+			if (m_pg == null)
+				return false;
+			bool ok;
+			fixed (char* pTag = tag, pTxt = txt)
+				ok = UnsafeNativeMethods.qmdrw_Qmodel_setTagText((CQmodel*)m_pg, pTag, pTxt);
+			if (ok && updateCalculations)
+				ok = updateQmodelCalculations();
+			return ok;
+		}
+
 		public unsafe bool connectObjToDsgPlane(int dsgPlaneId, int objId)
 		{
 			if (m_pg != null)

@@ -1,0 +1,6 @@
+namespace Qdraw
+{
+	public enum calculationResolution
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Qdraw
+{
+	public enum materialProperty
+	{
+		qdrwMat_transparency,
+		qdrwMat_shininess,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Qdraw
+{
+	public enum penStyle
+	{
+		solid,
+		dash,
+	}
+}
