@@ -113,7 +113,7 @@ namespace Welvidor.IRTParams
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return GetValue(GetDefaultUnit()).GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -252,7 +252,7 @@ namespace Welvidor.IRTParams
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return GetValue(GetDefaultUnit()).GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -287,7 +287,7 @@ namespace Welvidor.IRTParams
             {AirFlowUnits.m3s, 1000m},
             {AirFlowUnits.m3h, 0.2777777777777777777777777778m},
             {AirFlowUnits.kgs, 1000m / 1.2m},
-            {AirFlowUnits.km3h, 277777777.77777777777777777780m}
+            {AirFlowUnits.km3h, 277.7777777777777777777777778m}
         };
 
         static readonly Dictionary<AirFlowUnits, decimal> factorToModifyBasicUnitToDesiredUnit = new Dictionary<AirFlowUnits, decimal>

@@ -27,6 +27,8 @@ namespace Welvidor.IRTParams
         {
             Dimension dim = (Dimension)this.MemberwiseClone();
 
+            dim.Text = Text.DeepCopy();
+            dim.ValueUnit = ValueUnit.DeepCopy();
             dim.Depth = Depth.DeepCopy();
             dim.Height = Height.DeepCopy();
             dim.Width = Width.DeepCopy();

@@ -112,7 +112,7 @@ namespace Welvidor.IRTParams
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return GetValue(GetDefaultUnit()).GetHashCode();
         }
 
         public override bool Equals(object obj)

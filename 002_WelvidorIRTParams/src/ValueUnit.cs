@@ -18,7 +18,10 @@ namespace Welvidor.IRTParams
         [DataMember]
         internal Units CurrentUnit { get; set; }
 
-        private static int mDecimalCount = 3;
+        private const int DefaultDecimalCount = 3;
+
+        [DataMember]
+        internal int mDecimalCount = DefaultDecimalCount;
 
         protected static BiDirectionalDictionary<Units, string> UnitSymbolByUnit = new BiDirectionalDictionary<Units, string>();
         private static Dictionary<Units, int> DesimalsByUnit = new Dictionary<Units, int>();
@@ -86,7 +89,7 @@ namespace Welvidor.IRTParams
                 return result;
             }
 
-            return mDecimalCount;
+            return DefaultDecimalCount;
         }
 
         static ValueUnit()
@@ -113,9 +116,9 @@ namespace Welvidor.IRTParams
                 UnitSymbolByUnit.Add(Units.kJkg, "kJ/kg");
                 UnitSymbolByUnit.Add(Units.km3h, "km³/h");
                 UnitSymbolByUnit.Add(Units.kmh, "km/h");
-                UnitSymbolByUnit.Add(Units.kPa, "kPA");
+                UnitSymbolByUnit.Add(Units.kPa, "kPa");
                 UnitSymbolByUnit.Add(Units.kW, "kW");
-                UnitSymbolByUnit.Add(Units.kWh, "kW/h");
+                UnitSymbolByUnit.Add(Units.kWh, "kWh");
                 UnitSymbolByUnit.Add(Units.kWm3s, "kW/(m³/s)");
                 UnitSymbolByUnit.Add(Units.l, "l");
                 UnitSymbolByUnit.Add(Units.ls, "l/s");
@@ -174,7 +177,7 @@ namespace Welvidor.IRTParams
             {
                 if (decimalCount == -1)
                 {
-                    return Math.Round(Convert.ToDecimal(Value), GetDesimalCountForUnit(CurrentUnit)).ToString();
+                    return Math.Round(Convert.ToDecimal(Value), mDecimalCount).ToString();
                 }
                 else if (decimalCount >= 0 && decimalCount < 15)
                 {
@@ -192,6 +195,7 @@ namespace Welvidor.IRTParams
                 CurrentUnit = CurrentUnit,
                 Value = Value,
                 mUnitSymbol = mUnitSymbol,
+                mDecimalCount = mDecimalCount,
             };
         }
     }

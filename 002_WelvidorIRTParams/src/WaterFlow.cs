@@ -38,7 +38,7 @@ namespace Welvidor.IRTParams
             {WaterFlowUnits.m3s, 1000M},
             {WaterFlowUnits.m3h, 0.2777777777777777777777777778M},
             {WaterFlowUnits.kgs, 1M},
-            {WaterFlowUnits.km3h, 277777777.77777777777777777780M}};
+            {WaterFlowUnits.km3h, 277.7777777777777777777777778M}};
         private static readonly Dictionary<WaterFlowUnits, decimal> factorToModifyLitrePerSecondToUnit = new Dictionary<WaterFlowUnits, decimal>()
         {
               {WaterFlowUnits.ls, 1.0M / factorToModifyUnitToLitersPerSecond[WaterFlowUnits.ls]},
@@ -80,7 +80,7 @@ namespace Welvidor.IRTParams
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return GetValue(GetDefaultUnit()).GetHashCode();
         }
 
         public override bool Equals(object obj)

@@ -32,6 +32,8 @@ namespace ProgramTests.IRTParams
             Assert.Equal(1M, Math.Round(air.GetValue(AirFlowUnits.m3s), 6));
             Assert.Equal(1.2M, Math.Round(air.GetValue(AirFlowUnits.kgs), 6));
             Assert.Equal(1000M, Math.Round(air.GetValue(AirFlowUnits.ls), 6));
+            Assert.Equal(277.78M, Math.Round(new AirFlow(1M, AirFlowUnits.km3h, new Text()).GetValue(AirFlowUnits.ls), 2));
+            Assert.Equal(277.78M, Math.Round(new WaterFlow(1M, WaterFlowUnits.km3h, new Text()).GetValue(WaterFlowUnits.ls), 2));
 
             var pressure = new Pressure(1.5M, PressureUnits.kPa, new Text());
             Assert.Equal(1500M, pressure.GetValue(PressureUnits.Pa));
@@ -95,6 +97,11 @@ namespace ProgramTests.IRTParams
             Assert.Equal("1.23", flow.GetValueString());
             Assert.Equal("21.5", temperature.GetValueString());
             Assert.Equal("21.456", temperature.GetValueString(3));
+
+            var precise = new ValueUnit<decimal>();
+            precise.SetValue(1.23456M, Units.km3h, 4);
+            new ValueUnit<decimal>().SetValue(5M, Units.km3h, 1);
+            Assert.Equal("1.2346", precise.GetValueString());
         }
     }
 }
