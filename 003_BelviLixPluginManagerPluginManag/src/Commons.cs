@@ -9,7 +9,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
         public const string CheckForUpdatesRegKey = "SOFTWARE\\Welvidor Oy\\Plugin Manager";
         public const string LocationListURLRegValue = "LocationListURL";
-        public const string LocationListURLDefault = "http://updates.example/product/updatelocations/updatelocations.xml";
+        public const string LocationListURLDefault = "https://updates.example/product/updatelocations/updatelocations.xml";
 
         public static string UserAgentValue { get; set; }
 

@@ -86,7 +86,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
                                         {
                                             item.UpdateMode = reader.ReadElementContentAsString().Trim();
                                         }
-                                        if (item.UpdateMode.ToLower().Equals("no"))
+                                        if (item.UpdateMode != null && item.UpdateMode.ToLower().Equals("no"))
                                         {
                                             items.Add(name, item);
                                         }

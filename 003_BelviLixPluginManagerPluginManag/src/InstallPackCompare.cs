@@ -147,6 +147,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
             if (subregkey != null)
             {
                 subKeyNames = subregkey.GetValueNames();
+                subregkey.Close();
             }
             return subKeyNames;
         }
@@ -225,11 +226,11 @@ namespace BelviLix.PluginManager.PluginManagerLib
             }
             else
             {
-                if (plugin.CpuArchitecture.Equals("32-bit"))
+                if (String.Equals(plugin.CpuArchitecture, "32-bit"))
                 {
                     newPlug = true;
                 }
-                if (plugin.CpuArchitecture.Equals("All"))
+                if (String.Equals(plugin.CpuArchitecture, "All"))
                 {
                     newPlug = true;
                 }
@@ -254,7 +255,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     }
                     if (isOk)
                     {
-                        retValue = VersionMatch(pv);
+                        retValue = retValue || VersionMatch(pv);
                     }
                 }
             }
@@ -288,7 +289,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     }
                     if (isOk)
                     {
-                        retValue = VersionMatch(pv);
+                        retValue = retValue || VersionMatch(pv);
                     }
                 }
             }

@@ -27,11 +27,17 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     throw new ApplicationException(Properties.Resources.CanNotGetRequiredDataFromServer, ex);
                 }
 
-                foreach (InstallPack plugin in installPackArray.products)
+                try
                 {
-                    plugins.Add(PluginUpdateConversion(plugin));
+                    foreach (InstallPack plugin in installPackArray.products)
+                    {
+                        plugins.Add(PluginUpdateConversion(plugin));
+                    }
                 }
-                input.Close();
+                finally
+                {
+                    input.Close();
+                }
             }
             return plugins;
         }

@@ -90,6 +90,10 @@ namespace BelviLix.PluginManager.PluginManagerLib
             {
                 throw new ApplicationException(Properties.Resources.CouldNotConnectToServer, ex);
             }
+            finally
+            {
+                client.Dispose();
+            }
 
             XmlReader reader = XmlReader.Create(input);
 
@@ -113,14 +117,15 @@ namespace BelviLix.PluginManager.PluginManagerLib
                         subtree.Close();
                     }
                 }
-                reader.Close();
-                input.Close();
             }
             catch (XmlException ex)
             {
+                throw new ApplicationException(Properties.Resources.CanNotGetRequiredDataFromServer, ex);
+            }
+            finally
+            {
                 reader.Close();
                 input.Close();
-                throw new ApplicationException(Properties.Resources.CanNotGetRequiredDataFromServer, ex);
             }
         }
 

@@ -143,6 +143,18 @@ namespace ProgramTests.PluginManagerLib
         }
 
         [Fact]
+        public void CheckPluginsWithoutSelectedProgramTakesAnyMatchingProgram()
+        {
+            var compare = this.Compare(this.support.WritePacks("plugins.xml",
+                TestSupport.Pack(Fresh, "Fresh", programs: TestSupport.Program("mcaca", "20", "") + TestSupport.Program("mcrev", "30", ""))));
+            compare.SelectedProgram = null;
+
+            compare.CheckPlugins();
+
+            Assert.Single(compare.AvailablePlugins);
+        }
+
+        [Fact]
         public void CheckPluginsMatchesDisciplines()
         {
             string plugins = this.support.WritePacks("plugins.xml",
@@ -233,7 +245,8 @@ namespace ProgramTests.PluginManagerLib
             File.WriteAllText(data + "\\updateinfo.xml", Indented(
                 "<UpdateInfo><Item><Name>A.dwg</Name><Date>2026-03-01T00:00:00</Date><UpdateMode>Always</UpdateMode></Item>"
                 + "<Item><Name>gone.dwg</Name><Date>2026-02-01T00:00:00</Date><UpdateMode>No</UpdateMode></Item>"
-                + "<Item><Name>other.dwg</Name><Date>2026-02-01T00:00:00</Date><UpdateMode>Ask</UpdateMode></Item></UpdateInfo>"));
+                + "<Item><Name>other.dwg</Name><Date>2026-02-01T00:00:00</Date><UpdateMode>Ask</UpdateMode></Item>"
+                + "<Item><Name>nomode.dwg</Name><Date>2026-02-01T00:00:00</Date></Item></UpdateInfo>"));
 
             var items = new FileItemReader { DataDirectory = data, Extension = ".dwg" }.ReadItems().OrderBy(i => i.Name).ToList();
 
