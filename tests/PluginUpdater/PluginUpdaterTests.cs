@@ -108,7 +108,7 @@ namespace ProgramTests.PluginUpdater
         public void DisplayListGroupsNewUpdatedAndInstalledNewestFirst()
         {
             this.Server(0,
-                TestSupport.Pack(OtherGuid, "Older", date: "2025-01-01"),
+                TestSupport.Pack(OtherGuid, "Older", date: "2025-01-01").Replace("<DocumentURL>doc</DocumentURL>", string.Empty),
                 Update(),
                 TestSupport.Pack(CallerGuid, "Installed"),
                 TestSupport.Pack("{99999999-AAAA-BBBB-CCCC-DDDDDDDDDDDD}", "Newest", date: "2026-06-01"));

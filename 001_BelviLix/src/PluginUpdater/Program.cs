@@ -50,7 +50,7 @@ namespace PluginUpdater
                 }
 
                 var isExe = false;
-                if (platform == "exe")
+                if (platform.ToLower() == "exe")
                 {
                     isExe = true;
                 }

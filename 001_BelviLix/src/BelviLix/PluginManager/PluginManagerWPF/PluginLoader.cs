@@ -97,11 +97,17 @@ namespace BelviLix.PluginManager.PluginManagerWPF
                     destination.CopyHere(item, 20);
                 }
 
+                // CopyHere copies asynchronously: wait until every item has arrived before renaming and listing them.
+                for (int waited = 0; destination.Items().Cast<object>().Count() < source.Items().Cast<object>().Count() && waited < 240000; waited += 100)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+
                 // Replace spaces from the zip files because there are problems to execute the exe or msi.
                 System.IO.DirectoryInfo tempDir = new System.IO.DirectoryInfo(tempPath);
                 foreach (var file in tempDir.GetFiles())
                 {
-                    System.IO.File.Move(file.FullName, file.FullName.ToString().Replace(" ", "_"));
+                    System.IO.File.Move(file.FullName, System.IO.Path.Combine(file.DirectoryName, file.Name.Replace(" ", "_")));
                 }
 
                 pluginPaths = System.IO.Directory.GetFiles(tempPath).Where(x => System.IO.Path.GetExtension(x).ToLower() == ".msi" || System.IO.Path.GetExtension(x).ToLower() == ".exe").ToList();

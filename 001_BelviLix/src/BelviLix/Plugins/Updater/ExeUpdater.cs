@@ -46,6 +46,7 @@ namespace BelviLix.Plugins.Updater
 
             var prompt = new PromptDialog(Resources.NewVersionAvailableExe + " " + Resources.InstallPromptExe, Resources.Ok, Resources.Cancel);
             prompt.ShowDialog();
+            prompt.Dispose();
             if (prompt.DialogResult == DialogResult.OK)
             {
                 Console.WriteLine("Updating");
@@ -106,6 +107,8 @@ namespace BelviLix.Plugins.Updater
             {
                 Console.WriteLine("DontUpdate");
             }
+
+            mcrUpdateDialog.Dispose();
         }
 
         private void DownloadExe(PluginLocalizDisplayModel model, bool installNow, string downloadPath)
@@ -116,6 +119,7 @@ namespace BelviLix.Plugins.Updater
             var progressBar = new Forms.ProgressBar(windowTitle, caption);
             var worker = new BackgroundWorker();
             bool success = false;
+            Exception error = null;
             worker.DoWork += (object s, DoWorkEventArgs ea) =>
             {
                 success = downloader.Download(model.PluginLocalizInstallPack, downloadPath, true);
@@ -133,10 +137,15 @@ namespace BelviLix.Plugins.Updater
                         }
                     }
                 }
+                else
+                {
+                    throw new ApplicationException(downloader.LastError);
+                }
             };
 
             worker.RunWorkerCompleted += (object sender, System.ComponentModel.RunWorkerCompletedEventArgs e) =>
             {
+                error = e.Error;
                 if (progressBar != null && progressBar.Visible)
                 {
                     progressBar.Close();
@@ -145,6 +154,11 @@ namespace BelviLix.Plugins.Updater
 
             worker.RunWorkerAsync();
             progressBar.ShowDialog();
+            progressBar.Dispose();
+            if (error != null)
+            {
+                throw error;
+            }
         }
 
         private void LaunchInstallerAndExe(string downloadPath)
@@ -171,9 +185,10 @@ namespace BelviLix.Plugins.Updater
                 };
                 proc.Start();
                 proc.WaitForExit();
+                proc.Dispose();
                 if (File.Exists(installationPath))
                 {
-                    System.Diagnostics.Process.Start(installationPath);
+                    System.Diagnostics.Process.Start(installationPath)?.Dispose();
                 }
             }
         }

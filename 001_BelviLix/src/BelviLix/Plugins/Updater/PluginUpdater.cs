@@ -90,11 +90,13 @@ namespace BelviLix.Plugins.Updater
 
             if (askUser)
             {
-                var prompt = new PromptDialog(string.Format(Resources.NewVersionAvailable, model.Name) + " " + Resources.InstallPrompt, Resources.Ok, Resources.Cancel);
-                if (prompt.ShowDialog() != DialogResult.OK)
+                using (var prompt = new PromptDialog(string.Format(Resources.NewVersionAvailable, model.Name) + " " + Resources.InstallPrompt, Resources.Ok, Resources.Cancel))
                 {
-                    Console.WriteLine("DontUpdate");
-                    return 0;
+                    if (prompt.ShowDialog() != DialogResult.OK)
+                    {
+                        Console.WriteLine("DontUpdate");
+                        return 0;
+                    }
                 }
 
                 Console.WriteLine("Updating");

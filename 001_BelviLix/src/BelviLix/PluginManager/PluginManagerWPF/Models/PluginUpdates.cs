@@ -82,7 +82,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
                     pkgAvailable.Date = pckg.Date.ToShortDateString();
                     pkgAvailable.CPU = pckg.CpuArchitecture;
                     pkgAvailable.Size = pckg.FileSize.ToString();
-                    pkgAvailable.DocumentURL = pckg.DocumentURL.ToString();
+                    pkgAvailable.DocumentURL = pckg.DocumentURL;
                     pkgAvailable.PluginLocalizInstallPack = pckg;
                     pkgAvailable.PluginType = "New Plugins";
                     pkgAvailable.PluginStatus = SettingsStorage.PluginStatus.Install;
@@ -107,7 +107,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
                     pkgAvailable.Date = pckg.Date.ToShortDateString();
                     pkgAvailable.CPU = pckg.CpuArchitecture;
                     pkgAvailable.Size = pckg.FileSize.ToString();
-                    pkgAvailable.DocumentURL = pckg.DocumentURL.ToString();
+                    pkgAvailable.DocumentURL = pckg.DocumentURL;
                     pkgAvailable.PluginLocalizInstallPack = pckg;
                     pkgAvailable.PluginType = "Plugin Updates";
                     pkgAvailable.PluginStatus = SettingsStorage.PluginStatus.Update;
@@ -133,7 +133,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
                     pkgAvailable.Date = pckg.Date.ToShortDateString();
                     pkgAvailable.CPU = pckg.CpuArchitecture;
                     pkgAvailable.Size = pckg.FileSize.ToString();
-                    pkgAvailable.DocumentURL = pckg.DocumentURL.ToString();
+                    pkgAvailable.DocumentURL = pckg.DocumentURL;
                     pkgAvailable.PluginLocalizInstallPack = pckg;
                     pkgAvailable.PluginType = "Installed Plugins";
                     pkgAvailable.PluginStatus = SettingsStorage.PluginStatus.Installed;
@@ -143,6 +143,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
             catch (SecurityException innerException)
             {
                 Console.WriteLine(innerException.Message);
+                throw;
             }
         }
 

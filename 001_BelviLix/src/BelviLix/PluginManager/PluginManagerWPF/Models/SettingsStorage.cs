@@ -292,14 +292,20 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
             {
                 return null;
             }
+            finally
+            {
+                openSubKey.Close();
+            }
         }
 
         public bool WriteRegistryObject(string subKey, string keyName, object value)
         {
             try
             {
-                var key = this.baseRegistryKey.CreateSubKey(subKey);
-                key.SetValue(keyName, value);
+                using (var key = this.baseRegistryKey.CreateSubKey(subKey))
+                {
+                    key.SetValue(keyName, value);
+                }
                 return true;
             }
             catch (Exception)
