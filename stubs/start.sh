@@ -6,8 +6,8 @@
 # Usage: stubs/start.sh platform name guid [culture] [installationPath] [yes]
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
-exe="$here/../001_BelviLix/src/PluginUpdater/bin/Debug/net48/PluginUpdater.exe"
-[ -f "$exe" ] || dotnet build "$here/../001_BelviLix/src/PluginUpdater" -v q >&2
+exe="$here/../src/PluginUpdater/bin/Debug/net48/PluginUpdater.exe"
+[ -f "$exe" ] || dotnet build "$here/../src/PluginUpdater" -v q >&2
 
 locations=http://localhost/product/updatelocations/updatelocations.xml
 answers() { python3 -c "import urllib.request; urllib.request.urlopen('$locations', timeout=2)" 2>/dev/null; }
