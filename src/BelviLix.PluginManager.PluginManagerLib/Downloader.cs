@@ -18,7 +18,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
                 try
                 {
                     AccessCheck.CheckWriteAccess(path);
-                    client.Headers.Add("User-Agent", Commons.UserAgentValue);
+                    client.Headers.Add(Commons.UserAgent, Commons.UserAgentValue);
 
                     string fileName = Path.GetFileNameWithoutExtension(pack.FileName);
                     string extension = Path.GetExtension(pack.FileName);

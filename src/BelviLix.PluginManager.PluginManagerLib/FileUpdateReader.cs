@@ -14,7 +14,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
             List<FileUpdate> updates = new List<FileUpdate>();
             using (WebClient client = new WebClient())
             {
-                client.Headers.Add("User-Agent", Commons.UserAgentValue);
+                client.Headers.Add(Commons.UserAgent, Commons.UserAgentValue);
 
                 XmlSerializer deserializer = new XmlSerializer(typeof(ProductArray), String.Empty);
                 Stream input = null;

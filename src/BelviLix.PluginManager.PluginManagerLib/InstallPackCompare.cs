@@ -1,3 +1,4 @@
+using BelviLix.PluginManager.PluginManagerLib.Constants;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -171,8 +172,8 @@ namespace BelviLix.PluginManager.PluginManagerLib
             String findValueName = "GuidFor";
             switch (this.SelectedProgram)
             {
-                case "AutoCAD":
-                case "mcaca":
+                case ProgramName.AutoCAD:
+                case ProgramName.BelviLixForAutoCAD:
                     {
                         findValueName += "Aca";
                         if (!string.IsNullOrEmpty(this.SelectedProgramVersion))
@@ -181,8 +182,8 @@ namespace BelviLix.PluginManager.PluginManagerLib
                         }
                     }
                     break;
-                case "Revit":
-                case "mcrev":
+                case ProgramName.Revit:
+                case ProgramName.BelviLixForRevit:
                     {
                         findValueName += "Rev";
                         if (!string.IsNullOrEmpty(this.SelectedPlatformVersion))
@@ -215,7 +216,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
                 {
                     newPlug = true;
                 }
-                else if (plugin.CpuArchitecture.Equals("64-bit"))
+                else if (plugin.CpuArchitecture.Equals(CpuArchitecture.X64))
                 {
                     newPlug = true;
                 }
@@ -226,7 +227,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
             }
             else
             {
-                if (String.Equals(plugin.CpuArchitecture, "32-bit"))
+                if (String.Equals(plugin.CpuArchitecture, CpuArchitecture.X86))
                 {
                     newPlug = true;
                 }
@@ -244,7 +245,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
                     if (this.SelectedProgram == null || this.SelectedProgram.Equals(String.Empty))
                     {
-                        if (pv.ProgramName.Equals("mcaca") || pv.ProgramName.Equals("mcrev") || pv.ProgramName.Equals("AutoCAD") || pv.ProgramName.Equals("Revit"))
+                        if (pv.ProgramName.Equals(ProgramName.BelviLixForAutoCAD) || pv.ProgramName.Equals(ProgramName.BelviLixForRevit) || pv.ProgramName.Equals(ProgramName.AutoCAD) || pv.ProgramName.Equals(ProgramName.Revit))
                         {
                             isOk = true;
                         }
@@ -278,7 +279,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
                     if (this.SelectedProgram == null || this.SelectedProgram.Equals(String.Empty))
                     {
-                        if (pv.ProgramName.Equals("mcaca") || pv.ProgramName.Equals("mcrev") || pv.ProgramName.Equals("AutoCAD") || pv.ProgramName.Equals("Revit"))
+                        if (pv.ProgramName.Equals(ProgramName.BelviLixForAutoCAD) || pv.ProgramName.Equals(ProgramName.BelviLixForRevit) || pv.ProgramName.Equals(ProgramName.AutoCAD) || pv.ProgramName.Equals(ProgramName.Revit))
                         {
                             isOk = true;
                         }

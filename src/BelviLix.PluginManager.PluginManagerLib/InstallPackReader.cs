@@ -13,7 +13,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
             IList<InstallPack> plugins = new List<InstallPack>();
             using (WebClient client = new WebClient())
             {
-                client.Headers.Add("User-Agent", Commons.UserAgentValue);
+                client.Headers.Add(Commons.UserAgent, Commons.UserAgentValue);
                 XmlSerializer deserializer = new XmlSerializer(typeof(InstallPackArray), String.Empty);
                 Stream input = client.OpenRead(url);
                 InstallPackArray installPackArray = null;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Xml;
 using Microsoft.Win32;
+using BelviLix.PluginManager.PluginManagerLib.Constants;
 
 namespace BelviLix.PluginManager.PluginManagerLib
 {
@@ -18,9 +19,9 @@ namespace BelviLix.PluginManager.PluginManagerLib
             {
                 if (Program.Contains("aca") || Program.ToLower().Contains("autocad"))
                 {
-                    return "mcaca";
+                    return ProgramName.BelviLixForAutoCAD;
                 }
-                return "mcrev";
+                return ProgramName.BelviLixForRevit;
             }
         }
 
@@ -80,7 +81,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
         private void ReadLocationsFromUrl(string url)
         {
             WebClient client = new WebClient();
-            client.Headers.Add("User-Agent", Commons.UserAgentValue);
+            client.Headers.Add(Commons.UserAgent, Commons.UserAgentValue);
             Stream input = null;
             try
             {

@@ -1,4 +1,5 @@
 using BelviLix.PluginManager.PluginManagerLib;
+using BelviLix.PluginManager.PluginManagerLib.Constants;
 using System;
 using System.Collections.Generic;
 using System.Security;
@@ -39,11 +40,11 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
             this.installPackComparePlugins.SelectedProgram = this.locationReader.Program;
             switch (this.locationReader.Program)
             {
-                case "Revit":
-                case "AutoCAD":
+                case ProgramName.Revit:
+                case ProgramName.AutoCAD:
                     this.installPackComparePlugins.SelectedProgramVersion = SettingsPluginMgr.PlatformVersion;
                     break;
-                case "mcrev":
+                case ProgramName.BelviLixForRevit:
                     var belviLixVersion = SettingsPluginMgr.BelviLixVersion;
                     var radVersion = SettingsPluginMgr.PlatformVersion;
                     if (string.IsNullOrEmpty(belviLixVersion))
