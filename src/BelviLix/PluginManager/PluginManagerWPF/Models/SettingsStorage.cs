@@ -1,3 +1,4 @@
+using BelviLix.PluginManager.PluginManagerLib.Constants;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -85,7 +86,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "Ventilation");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.Ventilation);
                 if(vResult == null)
                 {
                     vResult = "true";
@@ -95,7 +96,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "Ventilation", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.Ventilation, value);
             }
         }
 
@@ -103,7 +104,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "HeatingAndPiping");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.HeatingAndPiping);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -113,7 +114,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "HeatingAndPiping", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.HeatingAndPiping, value);
             }
         }
 
@@ -121,7 +122,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "Sprinklers");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.Sprinklers);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -131,7 +132,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "Sprinklers", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.Sprinklers, value);
             }
         }
 
@@ -139,7 +140,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "Sewerage");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.Sewerage);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -149,7 +150,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "Sewerage", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.Sewerage, value);
             }
         }
 
@@ -157,7 +158,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "Electrical");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.Electrical);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -167,7 +168,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "Electrical", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.Electrical, value);
             }
         }
 
@@ -175,7 +176,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "TeleData");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.TeleData);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -185,7 +186,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "TeleData", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.TeleData, value);
             }
         }
 
@@ -193,7 +194,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "BuildingAutomation");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.BuildingAutomation);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -203,7 +204,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "BuildingAutomation", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.BuildingAutomation, value);
             }
         }
 
@@ -211,7 +212,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "Room");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.Room);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -221,7 +222,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "Room", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.Room, value);
             }
         }
 
@@ -229,7 +230,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "SystemDesigner");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.SystemDesigner);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -239,7 +240,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "SystemDesigner", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.SystemDesigner, value);
             }
         }
 
@@ -247,7 +248,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
         {
             get
             {
-                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, "CircuitDesigner");
+                var vResult = this.ReadRegistryObject(this.SubKeyDisciplines, Discipline.CircuitDesigner);
                 if (vResult == null)
                 {
                     vResult = "true";
@@ -257,7 +258,7 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
 
             set
             {
-                this.WriteRegistryObject(this.SubKeyDisciplines, "CircuitDesigner", value);
+                this.WriteRegistryObject(this.SubKeyDisciplines, Discipline.CircuitDesigner, value);
             }
         }
 
@@ -319,52 +320,52 @@ namespace BelviLix.PluginManager.PluginManagerWPF.Models
             var disciplineList = new List<string>();
             if (this.Ventilation)
             {
-                disciplineList.Add("Ventilation");
+                disciplineList.Add(Discipline.Ventilation);
             }
 
             if (this.HeatingAndPiping)
             {
-                disciplineList.Add("HeatingAndPiping");
+                disciplineList.Add(Discipline.HeatingAndPiping);
             }
 
             if (this.Sprinklers)
             {
-                disciplineList.Add("Sprinklers");
+                disciplineList.Add(Discipline.Sprinklers);
             }
 
             if (this.Sewerage)
             {
-                disciplineList.Add("Sewerage");
+                disciplineList.Add(Discipline.Sewerage);
             }
 
             if (this.Electrical)
             {
-                disciplineList.Add("Electrical");
+                disciplineList.Add(Discipline.Electrical);
             }
 
             if (this.TeleData)
             {
-                disciplineList.Add("TeleData");
+                disciplineList.Add(Discipline.TeleData);
             }
 
             if (this.BuildingAutomation)
             {
-                disciplineList.Add("BuildingAutomation");
+                disciplineList.Add(Discipline.BuildingAutomation);
             }
 
             if (this.Room)
             {
-                disciplineList.Add("Room");
+                disciplineList.Add(Discipline.Room);
             }
 
             if (this.SystemDesigner)
             {
-                disciplineList.Add("SystemDesigner");
+                disciplineList.Add(Discipline.SystemDesigner);
             }
 
             if (this.CircuitDesigner)
             {
-                disciplineList.Add("CircuitDesigner");
+                disciplineList.Add(Discipline.CircuitDesigner);
             }
 
             return disciplineList;
