@@ -53,22 +53,22 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
         private static FileUpdate FileUpdateUrlConversion(FileUpdate fileUpdate)
         {
-            string URLOperator = fileUpdate.URL;
-            if (URLOperator != null)
+            string url = fileUpdate.URL;
+            if (url != null)
             {
-                fileUpdate.URL = Utility.HttpUrlDecode(URLOperator.Trim());
+                fileUpdate.URL = Utility.HttpUrlDecode(url.Trim());
             }
 
-            URLOperator = fileUpdate.DocumentURL;
-            if (URLOperator != null)
+            url = fileUpdate.DocumentURL;
+            if (url != null)
             {
-                fileUpdate.DocumentURL = Utility.HttpUrlDecode(URLOperator.Trim());
+                fileUpdate.DocumentURL = Utility.HttpUrlDecode(url.Trim());
             }
 
-            URLOperator = fileUpdate.LogoURL;
-            if (URLOperator != null)
+            url = fileUpdate.LogoURL;
+            if (url != null)
             {
-                fileUpdate.LogoURL = Utility.HttpUrlDecode(URLOperator.Trim());
+                fileUpdate.LogoURL = Utility.HttpUrlDecode(url.Trim());
             }
 
             return fileUpdate;

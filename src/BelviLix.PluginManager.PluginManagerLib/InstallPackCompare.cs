@@ -166,8 +166,8 @@ namespace BelviLix.PluginManager.PluginManagerLib
                 installed.AddRange(GetGuidSubKeyList(uninstallKey));
             }
 
-            String belvilixConnectSekeyKey = "SOFTWARE\\Welvidor Oy\\DalneNex Connect";
-            IList<String> connectGuid = GetBelviLixConnectRegistryValueNames(belvilixConnectSekeyKey);
+            String belvilixConnectKey = "SOFTWARE\\Welvidor Oy\\DalneNex Connect";
+            IList<String> connectGuid = GetBelviLixConnectRegistryValueNames(belvilixConnectKey);
 
             String findValueName = "GuidFor";
             switch (this.SelectedProgram)
@@ -197,7 +197,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
             installed.AddRange(from valueName in connectGuid
                                where valueName.Contains("Bundle" + findValueName) || valueName.Contains("Current" + findValueName)
-                               select GetBelviLixConnectGuid(belvilixConnectSekeyKey, valueName) into guid
+                               select GetBelviLixConnectGuid(belvilixConnectKey, valueName) into guid
                                where !string.IsNullOrEmpty(guid)
                                select guid);
 

@@ -44,22 +44,22 @@ namespace BelviLix.PluginManager.PluginManagerLib
 
         private static InstallPack PluginUpdateConversion(InstallPack plugin)
         {
-            string URLOperator = plugin.URL;
-            if (URLOperator != null)
+            string url = plugin.URL;
+            if (url != null)
             {
-                plugin.URL = Utility.HttpUrlDecode(URLOperator.Trim());
+                plugin.URL = Utility.HttpUrlDecode(url.Trim());
             }
 
-            URLOperator = plugin.DocumentURL;
-            if (URLOperator != null)
+            url = plugin.DocumentURL;
+            if (url != null)
             {
-                plugin.DocumentURL = Utility.HttpUrlDecode(URLOperator.Trim());
+                plugin.DocumentURL = Utility.HttpUrlDecode(url.Trim());
             }
 
-            URLOperator = plugin.LogoURL;
-            if (URLOperator != null)
+            url = plugin.LogoURL;
+            if (url != null)
             {
-                plugin.LogoURL = Utility.HttpUrlDecode(URLOperator.Trim());
+                plugin.LogoURL = Utility.HttpUrlDecode(url.Trim());
             }
 
             //check guids
