@@ -21,7 +21,7 @@ namespace Welvidor.IRTParams
             {
                 return;
             }
-            ValueUnit.Value = ValueUnit.Value * GetScaleToBaseUnit((T)Convert.ChangeType(ValueUnit.CurrentUnit, typeof(Units))) * GetScaleFromBaseUnit((T)newUnit);
+            ValueUnit.Value = ValueUnit.Value * GetScaleToBaseUnit((T)(object)ValueUnit.CurrentUnit) * GetScaleFromBaseUnit(newUnit);
             ValueUnit.CurrentUnit = (Units)(object)newUnit;
         }
 
@@ -29,7 +29,7 @@ namespace Welvidor.IRTParams
         {
             Units currentUnit = ValueUnit.CurrentUnit;
             decimal currentValue = ValueUnit.Value;
-            ChangeUnit((T)(object)asUnit);
+            ChangeUnit(asUnit);
             decimal returnValue = ValueUnit.Value;
             ValueUnit.Value = currentValue;
             ValueUnit.CurrentUnit = currentUnit;

@@ -9,35 +9,35 @@ namespace Welvidor.IRTParams
     {
         public IRTParam(Text text)
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             Text = text;
         }
         public IRTParam(T value)
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             ValueUnit.SetValue(value, Units.NoUnit, -1);
             Text = new Text("", "");
         }
         public IRTParam()
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             Text = new Text("","");
         }
         public IRTParam(T value, Text text)
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             ValueUnit.SetValue(value, Units.NoUnit, -1);
             Text = text;
         }
         public IRTParam(T value, Units unit)
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             ValueUnit.SetValue(value, unit, -1);
             Text = new Text("", "");
         }
         public IRTParam(T value, Units unit, Text text)
         {
-            ValueUnit = new Welvidor.IRTParams.ValueUnit<T>();
+            ValueUnit = new ValueUnit<T>();
             ValueUnit.SetValue(value, unit, -1);
             Text = text;
         }
@@ -60,8 +60,7 @@ namespace Welvidor.IRTParams
         }
         public static implicit operator Temperature(IRTParam<T> data)
         {
-            Temperature temp = new Temperature(Convert.ToDecimal(data.ValueUnit.Value), (TemperaturUnits)(data.ValueUnit.CurrentUnit), data.Text);
-            return temp;
+            return new Temperature(Convert.ToDecimal(data.ValueUnit.Value), (TemperaturUnits)data.ValueUnit.CurrentUnit, data.Text);
         }
 
         internal Text GetUnitText()
