@@ -21,12 +21,10 @@ namespace Qdraw
 		// constructor
 		public unsafe C3dControl(System.IntPtr hwndQd, int maxMSAALevel)
 		{
-			m_hqd = (qd_handle_type*)0;
-            qd_handle_type* pqd = UnsafeNativeMethods.qd_init_qd_ctrl((HWND__*)hwndQd.ToPointer(), (short*)0);  // creates area for drawing on screen
-            m_hqd = pqd;
-			if (pqd != (qd_handle_type*)0)
+			m_hqd = UnsafeNativeMethods.qd_init_qd_ctrl((HWND__*)hwndQd.ToPointer(), null);  // creates area for drawing on screen
+			if (m_hqd != null)
 			{
-				UnsafeNativeMethods.qd_grid_set_mode(pqd, 0);  // sets the background grid to invisible
+				UnsafeNativeMethods.qd_grid_set_mode(m_hqd, 0);  // sets the background grid to invisible
 				UnsafeNativeMethods.qd_set_text3Dmode(m_hqd, 1);  // sets the text objects to be 3d text objects
 
                 UnsafeNativeMethods.qd_cursor_set(m_hqd, UnsafeNativeMethods.LoadCursorW(null, (char*)32512), 0);  // 32512 means default cursor style
@@ -50,13 +48,10 @@ namespace Qdraw
 		// constructor
 		public unsafe C3dControl(System.IntPtr hwndQd)
 		{
-			m_hqd = (qd_handle_type*)0;
-
-            qd_handle_type* pqd = UnsafeNativeMethods.qd_init_qd_ctrl((HWND__*)hwndQd.ToPointer(), (short*)0);
-			m_hqd = pqd;
-			if (pqd != (qd_handle_type*)0)
+			m_hqd = UnsafeNativeMethods.qd_init_qd_ctrl((HWND__*)hwndQd.ToPointer(), null);
+			if (m_hqd != null)
 			{
-				UnsafeNativeMethods.qd_grid_set_mode(pqd, 0);
+				UnsafeNativeMethods.qd_grid_set_mode(m_hqd, 0);
 				UnsafeNativeMethods.qd_set_text3Dmode(m_hqd, 1);
 
 				UnsafeNativeMethods.qd_cursor_set(m_hqd, UnsafeNativeMethods.LoadCursorW(null, (char*)32512), 0);
@@ -80,93 +75,80 @@ namespace Qdraw
 		// mode specific set functions and other functions
 		public unsafe void setRenderedBkgColor(int r, int g, int b)
 		{
-			qd_handle_type* pqd = m_hqd;
-			if (pqd != (qd_handle_type*)0)
-                UnsafeNativeMethods.qd_facepicbkg_set(pqd, (short)r, (short)g, (short)b);
+			if (m_hqd != null)
+                UnsafeNativeMethods.qd_facepicbkg_set(m_hqd, (short)r, (short)g, (short)b);
 		}
 
 		public unsafe void enableLeftBtnRotate()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_enable_fnc(p, 131072);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_enable_fnc(m_hqd, 131072);
 		}
 
 		public unsafe void disableLeftBtnRotate()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_disable_fnc(p, 131072);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_disable_fnc(m_hqd, 131072);
 		}
 
         public unsafe void enableTextInRenderedMode()
         {
-            qd_handle_type* p = m_hqd;
-            if (p != (qd_handle_type*)0)
-                UnsafeNativeMethods.qd_enable_fnc(p, 65536);
+            if (m_hqd != null)
+                UnsafeNativeMethods.qd_enable_fnc(m_hqd, 65536);
         }
         public unsafe void disableTextInRenderedMode()
         {
-            qd_handle_type* p = m_hqd;
-            if (p != (qd_handle_type*)0)
-                UnsafeNativeMethods.qd_disable_fnc(p, 65536);
+            if (m_hqd != null)
+                UnsafeNativeMethods.qd_disable_fnc(m_hqd, 65536);
         }
 		public unsafe void enablePerspectiveInRenderedMode()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_enable_fnc(p, 64);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_enable_fnc(m_hqd, 64);
 		}
 
 		public unsafe void disablePerspectiveInRenderedMode()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_disable_fnc(p, 64);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_disable_fnc(m_hqd, 64);
 		}
 
 		public unsafe void setEdgepicMode()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_picmode_set(p, 0);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_picmode_set(m_hqd, 0);
 		}
 
 		public unsafe void setRenderedMode()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_picmode_set(p, 1);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_picmode_set(m_hqd, 1);
 		}
 
 		public unsafe void reset()  // delete all objects and redraw
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_obj_delete_all(p);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_obj_delete_all(m_hqd);
 
-			qd_handle_type* p3 = m_hqd;
-			if (p3 != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_invapic(p3);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_invapic(m_hqd);
 		}
 
 		// mode independent set functions
 
 		public unsafe void redraw()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_invapic(p);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_invapic(m_hqd);
 		}
 
 		// zoom to f * fit-to-screen(zoomExtents)
 		public unsafe void zoom(float zoomRatio)
 		{
-			qd_handle_type* p1 = m_hqd;
-			if (p1 != (qd_handle_type*)0)
+			if (m_hqd != null)
 			{
-				UnsafeNativeMethods.qd_zoom_extents(p1);
-				double f = (double)zoomRatio;
+				UnsafeNativeMethods.qd_zoom_extents(m_hqd);
+				double f = zoomRatio;
 				if (Math.Abs(f - 1.0) > 0.02f)
 					UnsafeNativeMethods.qd_zoom_minus(m_hqd, f);
 			}
@@ -179,23 +161,20 @@ namespace Qdraw
 
 		public unsafe void viewModel(C3dGeometry gm, bool resetZoom, bool redrawPicture)
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0 && gm != null && gm.nativeGeom() != null)
+			if (m_hqd != null && gm != null && gm.nativeGeom() != null)
 			{
-				UnsafeNativeMethods.qmdrw_drawPicture(gm.nativeGeom(), p);
+				UnsafeNativeMethods.qmdrw_drawPicture(gm.nativeGeom(), m_hqd);
 				if (resetZoom)
-					UnsafeNativeMethods.qd_zoom_extents(p);
+					UnsafeNativeMethods.qd_zoom_extents(m_hqd);
 				if (redrawPicture)
-					UnsafeNativeMethods.qd_invapic(p);
+					UnsafeNativeMethods.qd_invapic(m_hqd);
 			}
 		}
 
 		public unsafe int wndProc(System.IntPtr hwnd, int msg, System.IntPtr wpar, System.IntPtr lpar)
 		{
-			void* wp = wpar.ToPointer();
-			void* lp = lpar.ToPointer();
             return (int)UnsafeNativeMethods.qd_wndproc_func((HWND__*)hwnd.ToPointer(),
-				(uint)msg, wp, lp);
+				(uint)msg, wpar.ToPointer(), lpar.ToPointer());
 		}
 
 		#endregion Methods
@@ -204,25 +183,22 @@ namespace Qdraw
 
 		protected unsafe void initPen(short nmb,int style, int width_pix, uint rgb)
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_create_pen(p, nmb, style, -width_pix, (byte)rgb, (byte)(rgb >> 8), (byte)(rgb >> 16));
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_create_pen(m_hqd, nmb, style, -width_pix, (byte)rgb, (byte)(rgb >> 8), (byte)(rgb >> 16));
 		}
 
 		protected unsafe void resetPic()
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_obj_delete_all(p);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_obj_delete_all(m_hqd);
 		}
 
 		// set viewpoint
 
         protected unsafe void setViewPoint(double vpx, double vpy, double vpz)
 		{
-			qd_handle_type* p = m_hqd;
-			if (p != (qd_handle_type*)0)
-				UnsafeNativeMethods.qd_vpoint_set(p, vpx, vpy, vpz);
+			if (m_hqd != null)
+				UnsafeNativeMethods.qd_vpoint_set(m_hqd, vpx, vpy, vpz);
 		}
 
 		#endregion

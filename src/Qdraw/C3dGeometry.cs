@@ -29,7 +29,7 @@ namespace Qdraw
                     ok = true;
                 }
                 else
-                    m_pg = (CQ3dGeometry*)0;
+                    m_pg = null;
 
                 ok = true;
             }
@@ -38,7 +38,7 @@ namespace Qdraw
                 // free unmanaged memory if wrapper constructor threw an exception
                 if (!ok)
                 {
-                    UnsafeNativeMethods.qmdrw_delete((void*)pm);
+                    UnsafeNativeMethods.qmdrw_delete(pm);
                 }
             }
 		}
@@ -334,17 +334,12 @@ namespace Qdraw
 		public unsafe bool appendAndScalePicFrom(ref C3dGeometry qm,
 			short minCpId, short maxCpId)
 		{
-            CQ3dGeometry* sourcePg;
-            C3dGeometry qmClass;
-            
 			if (m_pg != null)
 			{
-                qmClass = qm;
-                if (qmClass != null)
+				if (qm != null)
 				{
-                    sourcePg = qmClass.m_pg;
-                    if (sourcePg != null)
-                        return UnsafeNativeMethods.qmdrw_appendAndScalePicFrom(m_pg, sourcePg, minCpId, maxCpId);
+					if (qm.m_pg != null)
+						return UnsafeNativeMethods.qmdrw_appendAndScalePicFrom(m_pg, qm.m_pg, minCpId, maxCpId);
 				}
 			}
 			return false;
@@ -355,7 +350,7 @@ namespace Qdraw
             if (m_pg != null && qm != null && qm.m_pg != null && gm != null)
 			{
 				CGmModel* gm_ = gm.nativeModel();
-				if (gm_ != (CGmModel*)0)
+				if (gm_ != null)
                     return UnsafeNativeMethods.qmdrw_appendMaterialsAndPicture(m_pg, qm.m_pg, gm_);
 			}
 			return false;
@@ -384,8 +379,8 @@ namespace Qdraw
 			{
 				// clear complete memory
                 UnsafeNativeMethods.qmdrw_clear3dGeom(p);
-                UnsafeNativeMethods.qmdrw_delete((void*)p);
-				m_pg = (CQ3dGeometry*)0;
+                UnsafeNativeMethods.qmdrw_delete(p);
+				m_pg = null;
 			}
 		}
 	}  // C3dGeometry

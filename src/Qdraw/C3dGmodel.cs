@@ -26,7 +26,7 @@ namespace Qdraw
                 }
                 else
                 {
-                    m_gm = (CGmModel*)0;
+                    m_gm = null;
                     ok = true;
                 }
             }
@@ -35,7 +35,7 @@ namespace Qdraw
                 // free unmanaged memory if wrapper constructor threw an exception
                 if (!ok)
                 {
-                    UnsafeNativeMethods.qmdrw_delete((void*)gm);
+                    UnsafeNativeMethods.qmdrw_delete(gm);
                 }
             }
 		}
@@ -144,8 +144,8 @@ namespace Qdraw
 			if (p != null)
 			{
                 UnsafeNativeMethods.qmdrw_clear_CGmModel(p);
-                UnsafeNativeMethods.qmdrw_delete((void*)p);
-				m_gm = (CGmModel*)0;
+                UnsafeNativeMethods.qmdrw_delete(p);
+				m_gm = null;
 			}
 		}
 
